@@ -1,0 +1,6 @@
+using System;
+
+[Serializable]
+public class UserCharacterModel {
+	public int character_id;
+}
