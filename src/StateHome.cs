@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.Networking;
-using UnityEngine.UI;
-using UnityEngine.Events;
 using UnityEngine.Advertisements;
 
 /// <summary>

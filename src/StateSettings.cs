@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// The settings screen.
+/// </summary>
+public class StateSettings : SingletonMonoBehaviour<StateSettings>
+{
+}
