@@ -9,7 +9,9 @@ public class HomeTests : GameTest
     {
         Program.Boot(99, 30);
         Assert.True(GameObject.Find("homeAnimation").GetComponent<Animation>().isPlaying);
-        Assert.Equal("character_list", SingletonMonoBehaviour<SoundManager>.Instance.GetComponent<AudioSource>().clip.name);
+        var music = SingletonMonoBehaviour<SoundManager>.Instance.GetComponent<AudioSource>();
+        Assert.Equal("character_list", music.clip.name);
+        Assert.True(music.isPlaying);
         Assert.Equal("30", Label("crystalLabel"));
         Assert.Equal("Words: 6", Label("statusLabel"));
         Assert.Equal("2\n2\n2\n0", Label("detailCountLabel"));
