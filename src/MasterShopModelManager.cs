@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -60,7 +61,7 @@ public class MasterShopModelManager : SingletonMonoBehaviour<MasterShopModelMana
                 masterShopModel.shop_id + ", " +
                 masterShopModel.amount + ", " +
                 masterShopModel.cost + ", " +
-                masterShopModel.cost_en + ")";
+                masterShopModel.cost_en.ToString(CultureInfo.InvariantCulture) + ")";
 
             sqlDB.ExecuteNonQuery(query);
         }
@@ -85,7 +86,7 @@ public class MasterShopModelManager : SingletonMonoBehaviour<MasterShopModelMana
             masterShopModel.shop_id = int.Parse(dr["shop_id"].ToString());
             masterShopModel.amount = int.Parse(dr["amount"].ToString());
             masterShopModel.cost = int.Parse(dr["cost"].ToString());
-            masterShopModel.cost_en = float.Parse(dr["cost_en"].ToString());
+            masterShopModel.cost_en = float.Parse(dr["cost_en"].ToString(), CultureInfo.InvariantCulture);
         }
         return masterShopModel;
     }
@@ -111,7 +112,7 @@ public class MasterShopModelManager : SingletonMonoBehaviour<MasterShopModelMana
             masterShopModel.shop_id = int.Parse(dr["shop_id"].ToString());
             masterShopModel.amount = int.Parse(dr["amount"].ToString());
             masterShopModel.cost = int.Parse(dr["cost"].ToString());
-            masterShopModel.cost_en = float.Parse(dr["cost_en"].ToString());
+            masterShopModel.cost_en = float.Parse(dr["cost_en"].ToString(), CultureInfo.InvariantCulture);
             masterShopModelDictionary.Add(masterShopModel.shop_id, masterShopModel);
         }
         return masterShopModelDictionary;

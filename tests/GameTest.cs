@@ -14,6 +14,7 @@ public abstract class GameTest
         Host.Clear();
         PlayerPrefs.DeleteAll();
         CultureInfo.CurrentUICulture = new CultureInfo("en-US");
+        CultureInfo.CurrentCulture = new CultureInfo("en-US");
     }
 
     /// <summary>A component on its own GameObject, as a scene holds it, after its first frame.</summary>

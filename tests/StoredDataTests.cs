@@ -33,9 +33,12 @@ public class StoredDataTests : GameTest
         Assert.Equal("walk", character.GetAll()[2].animation_id);
 
         var shop = Add<MasterShopModelManager>();
+        // A device whose numbers take a decimal comma.
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         shop.Set(new[] { new MasterShopModel { shop_id = 1, amount = 120, cost = 120, cost_en = 1.5f } });
         Assert.Equal(1.5f, shop.Get(1).cost_en);
         Assert.Equal(120, shop.GetAll()[1].amount);
+        Assert.Equal(1.5f, shop.GetAll()[1].cost_en);
 
         var search = Add<MasterCPUSearchWordModelManager>();
         search.Set(new[] { new MasterCPUSearchWordModel { cpu_search_word_id = 7, region = "en", word = "sky" } });
