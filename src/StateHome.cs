@@ -244,30 +244,30 @@ public class StateHome : SingletonMonoBehaviour<StateHome>
         detailLabel.text = SingletonMonoBehaviour<MasterTextModelManager>.Instance.Get("state_character_list_word_detail").text;
         var hinshis = SingletonMonoBehaviour<UserCharacterWordModelManager>.Instance.GetCountByHinshi(items);
         int totalCount = 0;
-        //meishi
-        if(hinshis.ContainsKey((int)UserCharacterWordModelManager.Hinshi.Meishi))
+        //noun
+        if(hinshis.ContainsKey((int)UserCharacterWordModelManager.Hinshi.Noun))
         {
             // A class missing from the dictionary shows 0 and adds nothing to the total.
-            detailCountLabel.text = hinshis[(int)UserCharacterWordModelManager.Hinshi.Meishi] + "\n";
-            totalCount += hinshis[(int)UserCharacterWordModelManager.Hinshi.Meishi];
+            detailCountLabel.text = hinshis[(int)UserCharacterWordModelManager.Hinshi.Noun] + "\n";
+            totalCount += hinshis[(int)UserCharacterWordModelManager.Hinshi.Noun];
         }else
         {
             detailCountLabel.text = "0\n";
         }
-        //doushi
-        if(hinshis.ContainsKey((int)UserCharacterWordModelManager.Hinshi.Doushi))
+        //verb
+        if(hinshis.ContainsKey((int)UserCharacterWordModelManager.Hinshi.Verb))
         {
-            detailCountLabel.text += hinshis[(int)UserCharacterWordModelManager.Hinshi.Doushi] + "\n";
-            totalCount += hinshis[(int)UserCharacterWordModelManager.Hinshi.Doushi];
+            detailCountLabel.text += hinshis[(int)UserCharacterWordModelManager.Hinshi.Verb] + "\n";
+            totalCount += hinshis[(int)UserCharacterWordModelManager.Hinshi.Verb];
         }else
         {
             detailCountLabel.text += "0\n";
         }
-        //keiyoushi
-        if(hinshis.ContainsKey((int)UserCharacterWordModelManager.Hinshi.Keiyoushi))
+        //adjective
+        if(hinshis.ContainsKey((int)UserCharacterWordModelManager.Hinshi.Adjective))
         {
-            detailCountLabel.text += hinshis[(int)UserCharacterWordModelManager.Hinshi.Keiyoushi] + "\n";
-            totalCount += hinshis[(int)UserCharacterWordModelManager.Hinshi.Keiyoushi];
+            detailCountLabel.text += hinshis[(int)UserCharacterWordModelManager.Hinshi.Adjective] + "\n";
+            totalCount += hinshis[(int)UserCharacterWordModelManager.Hinshi.Adjective];
         }else
         {
             detailCountLabel.text += "0\n";

@@ -10,7 +10,7 @@ public class UserCharacterWordModelManager : SingletonMonoBehaviour<UserCharacte
 	SqliteDatabase sqlDB;
 	private string tableName = "user_character_word";
 
-	public enum Hinshi {Unknown, Verb, Adjective, AdjectiveVerb, Noun, Adverb, Adnominal, Conjunction, EmotiveVerb, AuxiliaryVerb, Particle, Pronoun, Article, Preposition, Interjection, Meishi = Noun, Doushi = Verb, Keiyoushi = Adjective};
+	public enum Hinshi {Unknown, Verb, Adjective, AdjectiveVerb, Noun, Adverb, Adnominal, Conjunction, EmotiveVerb, AuxiliaryVerb, Particle, Pronoun, Article, Preposition, Interjection};
 
 	public void Awake()
 	{
