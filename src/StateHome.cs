@@ -111,10 +111,10 @@ public class StateHome : SingletonMonoBehaviour<StateHome>
         adObject.SetActive(canWatchAd());
         // Progress 0 runs the first tutorial; 1 to 98 runs the second; 99 or more counts as
         // finished and enables the buttons.
-        if(userMapModel.tutorial_progress == 0)
+        if(userMapModel.tutorial_progress == (int)UserMapModelManager.TutorialState.TutorialStart)
         {
             setTutorial();
-        }else if(userMapModel.tutorial_progress < 99)
+        }else if(userMapModel.tutorial_progress < (int)UserMapModelManager.TutorialState.TutorialFinish)
         {
             setTutorial2();
         }
@@ -150,7 +150,7 @@ public class StateHome : SingletonMonoBehaviour<StateHome>
         tutorialDialog2.targetSize = 200;
         tutorialDialog2.tutorialMessage = SingletonMonoBehaviour<MasterTextModelManager>.Instance.Get("state_dialog_tutorial_3").text;
         tutorialDialog2.action = () => {
-            userMapModel.tutorial_progress = 9;
+            userMapModel.tutorial_progress = (int)UserMapModelManager.TutorialState.Home1Finished;
             SingletonMonoBehaviour<UserMapModelManager>.Instance.Set(userMapModel);
         };
         SingletonMonoBehaviour<StateDialogTutorial>.Instance.SetTutorialQueue(tutorialDialog2);
@@ -306,7 +306,7 @@ public class StateHome : SingletonMonoBehaviour<StateHome>
     /// </summary>
     private bool canWatchAd()
     {
-        if(userMapModel.tutorial_progress < 99)
+        if(userMapModel.tutorial_progress < (int)UserMapModelManager.TutorialState.TutorialFinish)
         {
             return false;
         }
@@ -330,7 +330,7 @@ public class StateHome : SingletonMonoBehaviour<StateHome>
         {
             return;
         }
-        if(userMapModel.tutorial_progress < 99)
+        if(userMapModel.tutorial_progress < (int)UserMapModelManager.TutorialState.TutorialFinish)
         {
             return;
         }
@@ -345,7 +345,7 @@ public class StateHome : SingletonMonoBehaviour<StateHome>
         {
             return;
         }
-        if(userMapModel.tutorial_progress < 99)
+        if(userMapModel.tutorial_progress < (int)UserMapModelManager.TutorialState.TutorialFinish)
         {
             return;
         }
@@ -386,7 +386,7 @@ public class StateHome : SingletonMonoBehaviour<StateHome>
         {
             return;
         }
-        if(userMapModel.tutorial_progress < 99)
+        if(userMapModel.tutorial_progress < (int)UserMapModelManager.TutorialState.TutorialFinish)
         {
             return;
         }
@@ -431,7 +431,7 @@ public class StateHome : SingletonMonoBehaviour<StateHome>
                 SingletonMonoBehaviour<StateDialog>.Instance.callback = () => {
                     // A scene reload shows the new word counts; when nothing was learned the
                     // screen stays and the button is unlocked.
-                    if(LocalDataManager.TmpLearnWordCount != 0 || userMapModel.tutorial_progress < 99)
+                    if(LocalDataManager.TmpLearnWordCount != 0 || userMapModel.tutorial_progress < (int)UserMapModelManager.TutorialState.TutorialFinish)
                     {
                         SingletonMonoBehaviour<SoundManager>.Instance.PlaySoundEffect("decide");
                         SingletonMonoBehaviour<FadeManager>.Instance.LoadScene("SceneHome");
@@ -475,7 +475,7 @@ public class StateHome : SingletonMonoBehaviour<StateHome>
         {
             return;
         }
-        if(userMapModel.tutorial_progress < 99)
+        if(userMapModel.tutorial_progress < (int)UserMapModelManager.TutorialState.TutorialFinish)
         {
             return;
         }

@@ -89,7 +89,7 @@ public class StateMenu : SingletonMonoBehaviour<StateMenu>
         }
         var userMapModel = SingletonMonoBehaviour<UserMapModelManager>.Instance.Get();
         // Home opens from tutorial progress 20.
-        if(userMapModel.tutorial_progress < 20)
+        if(userMapModel.tutorial_progress < (int)UserMapModelManager.TutorialState.VillageLearnFinished)
         {
             return;
         }
@@ -112,11 +112,11 @@ public class StateMenu : SingletonMonoBehaviour<StateMenu>
         var userMapModel = SingletonMonoBehaviour<UserMapModelManager>.Instance.Get();
         // Village opens at progress 9 or 10, during the first tutorial step, and again from 99 on;
         // anything in between is blocked.
-        if(userMapModel.tutorial_progress < 9)
+        if(userMapModel.tutorial_progress < (int)UserMapModelManager.TutorialState.Home1Finished)
         {
             return;
         }
-        if(10 < userMapModel.tutorial_progress && userMapModel.tutorial_progress < 99)
+        if((int)UserMapModelManager.TutorialState.VillageStart < userMapModel.tutorial_progress && userMapModel.tutorial_progress < (int)UserMapModelManager.TutorialState.TutorialFinish)
         {
             return;
         }
@@ -142,7 +142,7 @@ public class StateMenu : SingletonMonoBehaviour<StateMenu>
             return;
         }
         var userMapModel = SingletonMonoBehaviour<UserMapModelManager>.Instance.Get();
-        if(userMapModel.tutorial_progress < 99)
+        if(userMapModel.tutorial_progress < (int)UserMapModelManager.TutorialState.TutorialFinish)
         {
             return;
         }
@@ -167,7 +167,7 @@ public class StateMenu : SingletonMonoBehaviour<StateMenu>
             return;
         }
         var userMapModel = SingletonMonoBehaviour<UserMapModelManager>.Instance.Get();
-        if(userMapModel.tutorial_progress < 99)
+        if(userMapModel.tutorial_progress < (int)UserMapModelManager.TutorialState.TutorialFinish)
         {
             return;
         }
