@@ -44,14 +44,14 @@ public class MasterCPUSearchWordModelManager : SingletonMonoBehaviour<MasterCPUS
     {
         if (drop)
         {
-            string query1 = "drop table if exists " + tableName;
-            sqlDB.ExecuteQuery(query1);
+            string dropQuery = "drop table if exists " + tableName;
+            sqlDB.ExecuteQuery(dropQuery);
         }
 
-        string query2 =
+        string createQuery =
             "create table if not exists " + tableName +
             "(cpu_search_word_id int, region text, word text, primary key(cpu_search_word_id))";
-        sqlDB.ExecuteQuery(query2);
+        sqlDB.ExecuteQuery(createQuery);
     }
 
     public void Set(MasterCPUSearchWordModel[] master_cpu_search_word_model_list)

@@ -56,14 +56,14 @@ public class MasterCharacterModelManager : SingletonMonoBehaviour<MasterCharacte
     {
         if (drop)
         {
-            string query1 = "drop table if exists " + tableName;
-            sqlDB.ExecuteQuery(query1);
+            string dropQuery = "drop table if exists " + tableName;
+            sqlDB.ExecuteQuery(dropQuery);
         }
 
-        string query2 =
+        string createQuery =
             "create table if not exists " + tableName +
             "(character_id int, animation_id text, mission_type int, mission_value int, primary key(character_id))";
-        sqlDB.ExecuteQuery(query2);
+        sqlDB.ExecuteQuery(createQuery);
     }
 
     public void Set(MasterCharacterModel[] master_character_model_list)
@@ -110,7 +110,7 @@ public class MasterCharacterModelManager : SingletonMonoBehaviour<MasterCharacte
 
     public Dictionary<int, MasterCharacterModel> GetAll()
     {
-        Dictionary<int, MasterCharacterModel> MasterCharacterModelDictionary =
+        Dictionary<int, MasterCharacterModel> masterCharacterModelDictionary =
             new Dictionary<int, MasterCharacterModel>();
 
         string query =
@@ -131,8 +131,8 @@ public class MasterCharacterModelManager : SingletonMonoBehaviour<MasterCharacte
             masterCharacterModel.animation_id = dr["animation_id"].ToString();
             masterCharacterModel.mission_type = (MissionType)int.Parse(dr["mission_type"].ToString());
             masterCharacterModel.mission_value = int.Parse(dr["mission_value"].ToString());
-            MasterCharacterModelDictionary.Add(masterCharacterModel.character_id, masterCharacterModel);
+            masterCharacterModelDictionary.Add(masterCharacterModel.character_id, masterCharacterModel);
         }
-        return MasterCharacterModelDictionary;
+        return masterCharacterModelDictionary;
     }
 }

@@ -39,14 +39,14 @@ public class MasterShopModelManager : SingletonMonoBehaviour<MasterShopModelMana
     {
         if (drop)
         {
-            string query1 = "drop table if exists " + tableName;
-            sqlDB.ExecuteQuery(query1);
+            string dropQuery = "drop table if exists " + tableName;
+            sqlDB.ExecuteQuery(dropQuery);
         }
 
-        string query2 =
+        string createQuery =
             "create table if not exists " + tableName +
             "(shop_id int, amount int, cost int, cost_en text, primary key(shop_id))";
-        sqlDB.ExecuteQuery(query2);
+        sqlDB.ExecuteQuery(createQuery);
     }
 
     public void Set(MasterShopModel[] master_shop_model_list)

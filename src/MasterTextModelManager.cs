@@ -44,14 +44,14 @@ public class MasterTextModelManager : SingletonMonoBehaviour<MasterTextModelMana
     {
         if (drop)
         {
-            string query1 = "drop table if exists " + tableName;
-            sqlDB.ExecuteQuery(query1);
+            string dropQuery = "drop table if exists " + tableName;
+            sqlDB.ExecuteQuery(dropQuery);
         }
 
-        string query2 =
+        string createQuery =
             "create table if not exists " + tableName +
             "(text_id text, region text, text text, primary key(text_id, region))";
-        sqlDB.ExecuteQuery(query2);
+        sqlDB.ExecuteQuery(createQuery);
     }
 
     public void Set(MasterTextModel[] master_text_model_list)
@@ -112,7 +112,7 @@ public class MasterTextModelManager : SingletonMonoBehaviour<MasterTextModelMana
 
     public Dictionary<string, MasterTextModel> GetAll()
     {
-        Dictionary<string, MasterTextModel> masterTestModelDictionary =
+        Dictionary<string, MasterTextModel> masterTextModelDictionary =
             new Dictionary<string, MasterTextModel>();
 
         string query =
@@ -131,8 +131,8 @@ public class MasterTextModelManager : SingletonMonoBehaviour<MasterTextModelMana
             masterTextModel.text_id = dr["text_id"].ToString();
             masterTextModel.region = dr["region"].ToString();
             masterTextModel.text = dr["text"].ToString();
-            masterTestModelDictionary.Add(masterTextModel.text_id + "_" + masterTextModel.region, masterTextModel);
+            masterTextModelDictionary.Add(masterTextModel.text_id + "_" + masterTextModel.region, masterTextModel);
         }
-        return masterTestModelDictionary;
+        return masterTextModelDictionary;
     }
 }

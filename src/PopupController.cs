@@ -7,13 +7,13 @@ public class PopupController : MonoBehaviour {
 	// Use this for initialization
 	void Start () 
 	{
-		var listner = exitButton.GetComponent<UIEventListener>();
+		var listener = exitButton.GetComponent<UIEventListener>();
 		// Reuses an existing listener if there is one. Assigning onClick replaces any handler
 		// already set on it.
-		if (listner == null) {
-			listner = exitButton.gameObject.AddComponent<UIEventListener>();
+		if (listener == null) {
+			listener = exitButton.gameObject.AddComponent<UIEventListener>();
 		}
-		listner.onClick = OnExit;
+		listener.onClick = OnExit;
 	}
 	
 	// Update is called once per frame

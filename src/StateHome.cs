@@ -72,7 +72,7 @@ public class StateHome : SingletonMonoBehaviour<StateHome>
 
     private string tweetMessage = string.Empty;
 
-    private GameObject itemCharcterObject;
+    private GameObject itemCharacterObject;
 
     /// <summary>
     /// Set while a post, learn or ad flow is open; only the final dialog callback of each flow
@@ -193,9 +193,9 @@ public class StateHome : SingletonMonoBehaviour<StateHome>
     {
         // Keeps the speech bubble above the character. Example: character x = -7.42 gives -62 +
         // (-7.42 + 8) * 256.7, about 86.9.
-        if(this.itemCharcterObject != null && tweetObjects.activeSelf)
+        if(this.itemCharacterObject != null && tweetObjects.activeSelf)
         {
-            tweetObjects.transform.localPosition = new Vector3(-62 + (itemCharcterObject.transform.localPosition.x + 8) * 256.7f, tweetObjects.transform.localPosition.y, tweetObjects.transform.localPosition.z);
+            tweetObjects.transform.localPosition = new Vector3(-62 + (itemCharacterObject.transform.localPosition.x + 8) * 256.7f, tweetObjects.transform.localPosition.y, tweetObjects.transform.localPosition.z);
         }
         if(onPress)
         {
@@ -215,18 +215,18 @@ public class StateHome : SingletonMonoBehaviour<StateHome>
 
     private void setCharacter(int character_id)
     {
-        itemCharcterObject = Instantiate(Resources.Load("Character_" + character_id)) as GameObject;
-        itemCharcterObject.transform.SetParent(RoomObjects.transform);
+        itemCharacterObject = Instantiate(Resources.Load("Character_" + character_id)) as GameObject;
+        itemCharacterObject.transform.SetParent(RoomObjects.transform);
         // Fixed spot in the room; the bubble offset in Update is worked out against this x.
-        itemCharcterObject.transform.localPosition = new Vector3(-7.42f, 0.85f, -2.625731f);
-        var characterManager = itemCharcterObject.GetComponent<CharacterManager>();
+        itemCharacterObject.transform.localPosition = new Vector3(-7.42f, 0.85f, -2.625731f);
+        var characterManager = itemCharacterObject.GetComponent<CharacterManager>();
         if(characterManager != null)
         {
             characterManager.CharacterCamera = Camera.main;
             characterManager.CharacterId = character_id;
         }
-        itemCharcterObject.transform.localScale = 0.2f * new Vector3(1,1,1);
-        itemCharcterObject.transform.Rotate(new Vector3(0, -90, 0));
+        itemCharacterObject.transform.localScale = 0.2f * new Vector3(1,1,1);
+        itemCharacterObject.transform.Rotate(new Vector3(0, -90, 0));
     }
 
     /// <summary>

@@ -38,25 +38,25 @@ public class UserCharacterModelManager : SingletonMonoBehaviour<UserCharacterMod
     {
         if (drop)
         {
-            string query1 = "drop table if exists " + tableName;
-            sqlDB.ExecuteQuery(query1);
+            string dropQuery = "drop table if exists " + tableName;
+            sqlDB.ExecuteQuery(dropQuery);
         }
 
-        string query2 =
+        string createQuery =
             "create table if not exists " + tableName +
             "(character_id int, primary key(character_id))";
-        sqlDB.ExecuteQuery(query2);
+        sqlDB.ExecuteQuery(createQuery);
     }
 
     public void Set(UserCharacterModel[] user_character_model_list)
     {
         CreateTable(true);
 
-        foreach (UserCharacterModel userWordModel in user_character_model_list)
+        foreach (UserCharacterModel userCharacterModel in user_character_model_list)
         {
             string query =
                 "insert or replace into " + tableName +
-                " (character_id) values (" + userWordModel.character_id + ")";
+                " (character_id) values (" + userCharacterModel.character_id + ")";
 
             sqlDB.ExecuteNonQuery(query);
         }
@@ -85,7 +85,7 @@ public class UserCharacterModelManager : SingletonMonoBehaviour<UserCharacterMod
 
     public Dictionary<int, UserCharacterModel> GetAll()
     {
-        Dictionary<int, UserCharacterModel> UserCharacterModelDictionary =
+        Dictionary<int, UserCharacterModel> userCharacterModelDictionary =
             new Dictionary<int, UserCharacterModel>();
 
         string query =
@@ -102,8 +102,8 @@ public class UserCharacterModelManager : SingletonMonoBehaviour<UserCharacterMod
         {
             UserCharacterModel userCharacterModel = new UserCharacterModel();
             userCharacterModel.character_id = int.Parse(dr["character_id"].ToString());
-            UserCharacterModelDictionary.Add(userCharacterModel.character_id, userCharacterModel);
+            userCharacterModelDictionary.Add(userCharacterModel.character_id, userCharacterModel);
         }
-        return UserCharacterModelDictionary;
+        return userCharacterModelDictionary;
     }
 }
