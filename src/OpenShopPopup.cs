@@ -11,7 +11,6 @@ public class OpenShopPopup : MonoBehaviour
 		ToggleGrid toggleGrid = targetTab.GetComponent<ToggleGrid>();
 		// The ToggleGrid is optional. When it is present, the shop opens on the gold tab.
 		if (toggleGrid) {
-			Debug.Log("fffffffffffffffffffffffffff");
 			toggleGrid.goldTab.value = true;
 			toggleGrid.OnGoldTab(null);
 		}

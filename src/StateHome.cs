@@ -126,10 +126,9 @@ public class StateHome : SingletonMonoBehaviour<StateHome>
     /// </summary>
     private void setTutorial()
     {
-        var tutorial = SingletonMonoBehaviour<StateDialogTutorial>.Instance;
         // The dialog prefab is created only when no instance exists, so the Instance reads below
         // resolve to it.
-        if(tutorial == null)
+        if(SingletonMonoBehaviour<StateDialogTutorial>.Instance == null)
         {
             Instantiate(Resources.Load("StateDialogTutorial"), UIRoot.transform);
         }
@@ -161,8 +160,7 @@ public class StateHome : SingletonMonoBehaviour<StateHome>
     /// </summary>
     private void setTutorial2()
     {
-        var tutorial = SingletonMonoBehaviour<StateDialogTutorial>.Instance;
-        if(tutorial == null)
+        if(SingletonMonoBehaviour<StateDialogTutorial>.Instance == null)
         {
             Instantiate(Resources.Load("StateDialogTutorial"), UIRoot.transform);
         }
