@@ -47,12 +47,12 @@ public class LocalDataManager
         return PlayerPrefs.GetInt("last_ad_date", 0);
     }
 
-    public static void SetMasterCharaterId(int master_character_id)
+    public static void SetMasterCharacterId(int master_character_id)
     {
         PlayerPrefs.SetInt("master_character_id", master_character_id);
     }
 
-    public static int GetMasterCharaterId()
+    public static int GetMasterCharacterId()
     {
         // Falls back to character id 1 when none has been chosen.
         return PlayerPrefs.GetInt("master_character_id", 1);

@@ -104,7 +104,7 @@ public class StateHome : SingletonMonoBehaviour<StateHome>
         SingletonMonoBehaviour<StateMenu>.Instance.SetSelectedAnimation(StateMenu.SelectedMenu.Home);
         SingletonMonoBehaviour<SoundManager>.Instance.PlaySound("character_list");
         updateCrystalLabel();
-        var masterCharacterId = LocalDataManager.GetMasterCharaterId();
+        var masterCharacterId = LocalDataManager.GetMasterCharacterId();
         setCharacter(masterCharacterId);
         setWordStatusLabel(masterCharacterId);
         SetTweet(masterCharacterId);
@@ -415,7 +415,7 @@ public class StateHome : SingletonMonoBehaviour<StateHome>
                 tweetMessage = tweetMessage.Substring(0, TWEET_LENGTH);
             }
             var data = new TweetRequestData();
-            data.character_id = LocalDataManager.GetMasterCharaterId();
+            data.character_id = LocalDataManager.GetMasterCharacterId();
             data.tweet = tweetMessage;
             Action checkAction = () => {
                 Instantiate(Resources.Load("StateDialog"), this.UIRoot.transform);

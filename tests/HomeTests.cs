@@ -24,7 +24,7 @@ public class HomeTests : GameTest
     [Fact]
     public void TheBubbleStaysHiddenForACharacterThatKnowsNoWord()
     {
-        LocalDataManager.SetMasterCharaterId(2);
+        LocalDataManager.SetMasterCharacterId(2);
         Program.Boot(99, 30);
         Assert.False(Shown("tweetObjects"));
         Assert.Equal("Words: 0", Label("statusLabel"));

@@ -8,17 +8,17 @@ public class StoredDataTests : GameTest
     [Fact]
     public void LocalSettingsKeepWhatIsSetAndCharacterOneByDefault()
     {
-        Assert.Equal(1, LocalDataManager.GetMasterCharaterId());
+        Assert.Equal(1, LocalDataManager.GetMasterCharacterId());
         Assert.Equal(0, LocalDataManager.GetLastAdDate());
         LocalDataManager.SetMasterDataVersion(3);
         LocalDataManager.SetLastAdDate();
-        LocalDataManager.SetMasterCharaterId(2);
+        LocalDataManager.SetMasterCharacterId(2);
         LocalDataManager.SetUserCardSort(4);
         LocalDataManager.SetUserSkillSort(5);
         LocalDataManager.SetSearchVillageTutorial(6);
         Assert.Equal(3, LocalDataManager.GetMasterDataVersion());
         Assert.Equal(int.Parse(DateTime.Now.ToString("yyyyMMdd")), LocalDataManager.GetLastAdDate());
-        Assert.Equal(2, LocalDataManager.GetMasterCharaterId());
+        Assert.Equal(2, LocalDataManager.GetMasterCharacterId());
         Assert.Equal(4, LocalDataManager.GetUserCardSort());
         Assert.Equal(5, LocalDataManager.GetUserSkillSort());
         Assert.Equal(6, LocalDataManager.GetSearchVillageTutorial());
